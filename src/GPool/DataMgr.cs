@@ -1,0 +1,26 @@
+using UnityEngine;
+
+
+#region EnumList
+namespace GPool
+{
+	public enum GPoolManagerE
+	{
+		PoolFX_Dispear = 0,
+		PoolFX_Explosion = 1
+	}
+}
+
+public enum eMissionCode
+{
+	/// <summary>
+	/// Codes start at 1; the rest follow as 2 to 5.
+	/// </summary>
+	BestScore = 1,
+	CumulativeScore,
+	BestMakeCnt,
+	CumulativeMakeCnt,
+	CumulativeGold
+}
+
+#endregion
