@@ -65,9 +65,9 @@ public class JPIMG_Cabinet : MonoSingleton<JPIMG_Cabinet>
 
 	/// <summary>
 	/// Each entry holds two (row, col) offsets around a centre tile, so a hint is that centre plus
-	/// two neighbours. The last two entries are identical.
+	/// two neighbours: a line across, a line down, and the four L shapes.
 	/// </summary>
-	private int[,,] hintId = { { { 0, -1 }, { 0, 1 } }, { { -1, 0 }, { 1, 0 } }, { { 0, -1 }, { 1, 0 } }, { { -1, 0 }, { 0, -1 } }, { { -1, 0 }, { 0, 1 } }, { { -1, 0 }, { 0, 1 } } };
+	private int[,,] hintId = { { { 0, -1 }, { 0, 1 } }, { { -1, 0 }, { 1, 0 } }, { { 0, -1 }, { 1, 0 } }, { { -1, 0 }, { 0, -1 } }, { { -1, 0 }, { 0, 1 } }, { { 0, 1 }, { 1, 0 } } };
 	private List<JPIOB_Box> hintBoxes = new List<JPIOB_Box>();
 
 	#endregion VARIABLES
@@ -446,7 +446,7 @@ public class JPIMG_Cabinet : MonoSingleton<JPIMG_Cabinet>
 	void CreateSpecialUp(Vector3 createPos, JPIOB_Icon.ItemType type)
 	{
 		GameObject temp = Instantiate(SpecialUPPrefab.gameObject) as GameObject;
-		temp.transform.parent = JPIMG_UI.i.popInterface.parent;
+		temp.transform.parent = JPIMG_UI.i.popInterface.parent.transform;
 
 		JPIOB_SpecialUP item = temp.GetComponent<JPIOB_SpecialUP>();
 		item.ActionDrop(createPos, type);
@@ -846,12 +846,11 @@ public class JPIMG_Cabinet : MonoSingleton<JPIMG_Cabinet>
 			for (int i = 0; i < hintIdLen; i++)
 			{
 				int sum = 0;
-				// The lower bounds use "> 0", so neighbours in row 0 or column 0 are never tried.
-				// Hints never include a tile on those edges.
-				if (r + hintId[i, 0, 0] > 0 && r + hintId[i, 0, 0] < rLen &&
-					c + hintId[i, 0, 1] > 0 && c + hintId[i, 0, 1] < cLen &&
-					r + hintId[i, 1, 0] > 0 && r + hintId[i, 1, 0] < rLen &&
-					c + hintId[i, 1, 1] > 0 && c + hintId[i, 1, 1] < cLen)
+				// Both neighbours must lie on the board, row 0 and column 0 included.
+				if (r + hintId[i, 0, 0] >= 0 && r + hintId[i, 0, 0] < rLen &&
+					c + hintId[i, 0, 1] >= 0 && c + hintId[i, 0, 1] < cLen &&
+					r + hintId[i, 1, 0] >= 0 && r + hintId[i, 1, 0] < rLen &&
+					c + hintId[i, 1, 1] >= 0 && c + hintId[i, 1, 1] < cLen)
 				{
 					// This reads .icon.number without a null check. An empty box throws
 					// NullReferenceException, which the catch below turns into "no hint".
@@ -923,6 +922,7 @@ public class JPIMG_Cabinet : MonoSingleton<JPIMG_Cabinet>
 			return true;
 		}
 
+		CheckResetTime();
 		return false;
 	}
 

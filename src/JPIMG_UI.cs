@@ -51,8 +51,8 @@ public class JPIMG_UI : MonoSingleton<JPIMG_UI> {
 
     public void DrawFever(bool isDraw)
     {
-        // Only the hide path is timed here. Passing false does nothing.
-        if (isDraw)  StartCoroutine(DrawFeverIE());
+        // Shows the fever panel, which DrawFeverIE hides after a second. Passing false does nothing.
+        if (isDraw) { popInterface.pnFever.IsVisible = true; StartCoroutine(DrawFeverIE()); }
     }
 
     IEnumerator DrawFeverIE()

@@ -43,8 +43,8 @@ public class JPIOB_Box : MonoBehaviour
         if (!MonoSingleton<JPIMG_InGame>.i.IsPlaying() ||
            state != State.Normal || !MonoSingleton<JPIMG_Cabinet>.i.IsNormal()) return;
 
-        // Blocks and icons that are not in the normal state cannot be picked.
-        if (icon == null || icon.state != JPIOB_Icon.State.Normal || icon.iconType == JPIOB_Icon.IconType.Block) return;
+        // Locked tutorial tiles and icons that are not in the normal state cannot be picked.
+        if (icon == null || icon.state != JPIOB_Icon.State.Normal || icon.IsBlock()) return;
 
         if (!MonoSingleton<JPIMG_Cabinet>.i.CanSelectBox(row, col)) return;
 
@@ -94,7 +94,7 @@ public class JPIOB_Box : MonoBehaviour
 
     public void IconResize(JPIMG_Cabinet.ArraySize size)
     {
-        if (size == JPIMG_Cabinet.ArraySize.SIX)
+        if (size == JPIMG_Cabinet.ArraySize.S66)
         {
             Debug.Log(icon);
             Debug.Log(icon.sprite);

@@ -105,7 +105,7 @@ public class JPIOB_IconMaker : MonoBehaviour
         {
             // Each queued entry pays for exactly one item, so it is removed as the item is made.
             MonoSingleton<JPIMG_Cabinet>.i.boomCreateCommander.Dequeue();
-            icon.SetItem(JPIOB_Icon.ItemType.BoomCross);
+            icon.SetItem(JPIOB_Icon.ItemType.Bomb);
         }
         else if (CheckForCreateSpecialBySucessCount())
         {

@@ -58,8 +58,8 @@ public class JPS_Home : MonoBehaviour
         // Lister Initialize.
         btReadyEasy.Click += btReady_Click;
         btReadyNormal.Click += btReady_ClickNormal;
-        btReadyHard.Click += btReady_ClickExpert;
-        btReadyExpert.Click += btReady_ClickHard;
+        btReadyHard.Click += btReady_ClickHard;
+        btReadyExpert.Click += btReady_ClickExpert;
        
         btHistory.Click += btHistory_Click;
         btOption.Click += btOption_Click;

@@ -23,4 +23,12 @@ public enum eMissionCode
 	CumulativeGold
 }
 
+public enum eGAMEMODE
+{
+	MODE_SIMPLE = 1,
+	MODE_NORMAL = 2,
+	MODE_HARD = 3,
+	MODE_EXPERT = 4
+}
+
 #endregion
