@@ -134,7 +134,7 @@ public static class Game
     }
 
     /// <summary>The board, top row first: a digit, B a bomb, T/G a time or gold tile, # a locked
-    /// tile, . an empty cell, a selected cell in brackets.</summary>
+    /// tile, . an empty cell, a selected cell in brackets, * after a tile shown enlarged (a hint).</summary>
     static string Board(JPIOB_Box[,] boxes)
     {
         var s = new StringBuilder();
@@ -147,6 +147,7 @@ public static class Game
                 if (icon != null && icon.itemType == JPIOB_Icon.ItemType.TimePlus) cell += "T";
                 if (icon != null && icon.itemType == JPIOB_Icon.ItemType.GoldPlus) cell += "G";
                 if (boxes[r, c].GetState() == JPIOB_Box.State.Selected) cell = "[" + cell + "]";
+                else if (icon != null && icon.sprite.transform.localScale.x > 1f) cell += "*";
                 s.Append(cell.PadLeft(5));
             }
             s.AppendLine();

@@ -26,7 +26,8 @@ public static class Scenes
         "PopPause.pnPause", "PopResult.parent", "PopResult.pnLevelUp", "PopResult.mBestScoreFX",
         "PopResult.mHeroFX1", "PopResult.mHeroFX2", "PopResult.mHeroFX3", "PopResult.mHeroFX4", "PopResult.mHeroFX5",
         "DarkPanel.pnReadyGo", "DarkPanel.pnGameOver", "PopInterface.pnFever", "PopInterface.pnFeverEffect",
-        "PopTutorial.pntutoMask",
+        "PopInterface.pnWarnning", "PopTutorial.parent", "PopTutorial.buttons", "PopTutorial.pntutoMask",
+        "PopTutorial.pnTutoMent",
     };
 
     public static void RegisterAll()

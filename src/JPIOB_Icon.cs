@@ -133,7 +133,7 @@ public class JPIOB_Icon : MonoBehaviour
     IEnumerator ActionHintIE()
     {
         sprite.transform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
-        yield return new WaitForSeconds(0.5f);
+        yield return new WaitForSeconds(1f);
         if (state != State.Selected)
             sprite.transform.localScale = Vector3.one;
     }
