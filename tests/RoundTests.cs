@@ -111,7 +111,7 @@ public class RoundTests : TestBase
     }
 
     [Fact]
-    public void Items_BombAfterFiveMakesBlastsCrossWithBooster_TimeAndGoldTilesAdd()
+    public void Items_BombAfterFiveMakesBlastsCrossWithBooster_TimeAndGoldTilesAfterSevenAdd()
     {
         StartRound(3, () => Data.UseItemCrossBomb = true);
         Settle();
@@ -137,6 +137,10 @@ public class RoundTests : TestBase
         Assert.Equal(12, line.Count);
         Assert.All(line, i => Assert.True(i == null));
         Assert.All(rest, i => Assert.True(i != null));
+
+        Make(0, 0, 0, 1, 0, 2);
+        Settle();
+        Assert.Single(Boxes, b => b.icon.itemType == JPIOB_Icon.ItemType.TimePlus || b.icon.itemType == JPIOB_Icon.ItemType.GoldPlus);
     }
 
     static int MostHinted(float seconds, List<JPIOB_Icon> hinted)
@@ -167,10 +171,13 @@ public class RoundTests : TestBase
         Data.UseItemHint3 = true;
         Load("Scene_InGame");
         Do("wait 4");
+        Settle();
+        // The only triple left is the corner L.
+        foreach (JPIOB_Box b in Boxes) b.icon.SetNumber(1, JPIOB_Icon.ItemType.Not);
+        Force(0, 0, 3, 0, 1, 7, 1, 0, 0);
         var hinted = new List<JPIOB_Icon>();
         Assert.Equal(3, MostHinted(6, hinted));
-        int sum = hinted.Sum(i => i.number);
-        Assert.True(sum == 10 || sum == 20, "sum " + sum);
+        Assert.True(new HashSet<JPIOB_Icon>(hinted).SetEquals(Icons(0, 0, 0, 1, 1, 0)));
     }
 
     [Fact]
@@ -189,11 +196,11 @@ public class RoundTests : TestBase
         var row = Boxes.Where(b => b.row == bomb.row && b != bomb).Select(b => b.icon).ToList();
         var col = Boxes.Where(b => b.col == bomb.col && b != bomb).Select(b => b.icon).ToList();
         Until(() => InGame.state == JPIMG_InGame.State.GameOver, 3);
-        Assert.True(row.All(i => i == null) != col.All(i => i == null));
-        Assert.Equal(160, InGame.score);
         Assert.True(Shown("pnGameOver"));
         Assert.Equal("GameOver", Sound());
         Do("wait 3.1");
+        Assert.True(row.All(i => i == null) != col.All(i => i == null));
+        Assert.Equal(160, InGame.score);
         Assert.False(Shown("pnGameOver"));
         Assert.False(Shown("txtResultScore"));
         Do("wait 1");

@@ -79,12 +79,11 @@ public abstract class TestBase : IDisposable
         for (int i = 0; i < cells.Length; i += 3) Icon(cells[i], cells[i + 1]).SetNumber(cells[i + 2], JPIOB_Icon.ItemType.Not);
     }
 
-    /// <summary>Waits until the board is full and settled.</summary>
+    /// <summary>Waits until every cell holds a settled tile and the cabinet is idle.</summary>
     protected static void Settle()
     {
         JPIMG_Cabinet cabinet = Host.FindAll<JPIMG_Cabinet>().First();
-        for (int n = 0; n < 500 && !(cabinet.IsNormal() && cabinet.boxes.Cast<JPIOB_Box>().All(b => b.icon != null && b.icon.state == JPIOB_Icon.State.Normal)); n++)
-            Host.Frame();
+        Until(() => cabinet.IsNormal() && cabinet.boxes.Cast<JPIOB_Box>().All(b => b.icon != null && b.icon.state == JPIOB_Icon.State.Normal), 10);
     }
 
     /// <summary>Runs frames until the condition holds, at most the given seconds.</summary>
@@ -99,7 +98,7 @@ public abstract class TestBase : IDisposable
         Do(string.Format("select {0},{1} {2},{3} {4},{5}", r1, c1, r2, c2, r3, c3));
     }
 
-    /// <summary>Forces 3, 7 and 0 into three cells and selects them, then lets the board refill.</summary>
+    /// <summary>Forces 3, 7 and 0 into three settled cells, drags across them and waits for the score.</summary>
     protected static void Make(int r1, int c1, int r2, int c2, int r3, int c3)
     {
         Settle();
