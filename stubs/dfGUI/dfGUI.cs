@@ -2,11 +2,7 @@
 // visibility, value, sprite); nothing is drawn. The host's click raises Click.
 using UnityEngine;
 
-public class dfMouseEventArgs
-{
-    public dfControl Source;
-    public dfMouseEventArgs(dfControl source) { Source = source; }
-}
+public class dfMouseEventArgs { }
 
 public delegate void MouseEventHandler(dfControl control, dfMouseEventArgs mouseEvent);
 public delegate void PropertyChangedEventHandler<T>(dfControl control, T value);
@@ -25,7 +21,7 @@ public class dfControl : MonoBehaviour
     {
         if (!IsVisible || !IsEnabled) return;
         OnClick();
-        if (Click != null) Click(this, new dfMouseEventArgs(this));
+        if (Click != null) Click(this, new dfMouseEventArgs());
     }
 
     protected virtual void OnClick() { }
