@@ -68,8 +68,7 @@ public class JPIMG_Tutorial : MonoSingleton<JPIMG_Tutorial>
         iconStepCursor = 0;
         MonoSingleton<JPIMG_UI>.i.ActionTutorial();
         // 6-9: the intro of modes 1-4.
-        JP_LocalString ment = MonoSingleton<JP_GameData>.i.LocalStrings[5 + MonoSingleton<JP_GameData>.i.GameMode];
-        MonoSingleton<JPIMG_UI>.i.popTutorial.lbTutoMent.Text = MonoSingleton<JP_GameData>.i.Local ? ment.English : ment.Korean;
+        DrawMent(5 + MonoSingleton<JP_GameData>.i.GameMode);
     }
 
     /// <summary>
@@ -93,9 +92,15 @@ public class JPIMG_Tutorial : MonoSingleton<JPIMG_Tutorial>
         state = State.Complete;
         // Past step 3, so mode 2 pre-selects nothing more.
         TutorialStep++;
-        JP_LocalString ment = MonoSingleton<JP_GameData>.i.LocalStrings[10];
-        MonoSingleton<JPIMG_UI>.i.popTutorial.lbTutoMent.Text = MonoSingleton<JP_GameData>.i.Local ? ment.English : ment.Korean;
+        DrawMent(10);
         MonoSingleton<JPIMG_UI>.i.ActionTutorialComplete();
+    }
+
+    // The popup's message: LocalStrings[index] in the chosen language.
+    void DrawMent(int index)
+    {
+        JP_LocalString ment = MonoSingleton<JP_GameData>.i.LocalStrings[index];
+        MonoSingleton<JPIMG_UI>.i.popTutorial.lbTutoMent.Text = MonoSingleton<JP_GameData>.i.Local ? ment.English : ment.Korean;
     }
 
     /// <summary>

@@ -146,13 +146,18 @@ public class JPIOB_Icon : MonoBehaviour
 
     public void ActionDisapear()
     {
-        GPool.GPoolManager.i.UseObject(GPool.GPoolManager.i.folders[0].prefabInfos[(int)GPool.GPoolManagerE.PoolFX_Dispear].name, transform.position);
-        Destroy(gameObject);
+        ActionEffect(GPool.GPoolManagerE.PoolFX_Dispear);
     }
 
     public void ActionExplosion()
     {
-        GPool.GPoolManager.i.UseObject(GPool.GPoolManager.i.folders[0].prefabInfos[(int)GPool.GPoolManagerE.PoolFX_Explosion].name, transform.position);
+        ActionEffect(GPool.GPoolManagerE.PoolFX_Explosion);
+    }
+
+    // Plays the pool's effect whose entry index is fx, and removes the tile.
+    void ActionEffect(GPool.GPoolManagerE fx)
+    {
+        GPool.GPoolManager.i.UseObject(GPool.GPoolManager.i.folders[0].prefabInfos[(int)fx].name, transform.position);
         Destroy(gameObject);
     }
 }

@@ -63,7 +63,6 @@ namespace UnityEngine
         public static void Wipe()
         {
             foreach (GameObject go in live.ToList()) Destroy(go);
-            live.Clear();
             routines.Clear();
             pendingScene = null;
             Scene = null;
@@ -98,13 +97,14 @@ namespace UnityEngine
             Time.deltaTime = FrameTime * Time.timeScale;
             Time.now += Time.deltaTime;
 
-            foreach (Component c in Behaviours().Where(b => !b.started).ToList())
+            List<Component> all = Behaviours().ToList();
+            foreach (Component c in all.Where(b => !b.started))
             {
-                if (!Runs(c) || c.started) continue;
+                if (!Runs(c)) continue;
                 c.started = true;
                 Send(c, "Start");
             }
-            List<Component> running = Behaviours().Where(b => b.started).ToList();
+            List<Component> running = all.Where(b => b.started).ToList();
             fixedTime += Time.deltaTime;
             while (fixedTime >= FrameTime - 1e-6)
             {
@@ -145,7 +145,8 @@ namespace UnityEngine
 
         static IEnumerable<Component> Behaviours()
         {
-            return live.ToList().Where(g => !g.destroyed).SelectMany(g => g.components.ToList()).Where(c => !c.destroyed && !(c is Transform));
+            // Destroy takes objects out of the live list and components out of their object.
+            return live.ToList().SelectMany(g => g.components.ToList()).Where(c => !(c is Transform));
         }
 
         static bool Runs(Component c) { return c && c.gameObject && c.gameObject.activeInHierarchy && !c.gameObject.prefab; }
