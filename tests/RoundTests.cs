@@ -63,15 +63,19 @@ public class RoundTests : TestBase
         Assert.Equal("100", UI.popInterface.txtScore.Text);
         Assert.Equal("1", UI.popInterface.txtMakeCounter.Text);
 
+        // A wrong three goes back on the lift, and a valid three at once after it still clears.
         Settle();
-        Force(1, 0, 1, 1, 1, 2, 1, 2, 3);
+        Force(1, 0, 1, 1, 1, 1, 1, 2, 3, 2, 0, 3, 2, 1, 7, 2, 2, 0);
         var wrong = Icons(1, 0, 1, 1, 1, 2);
+        made = Icons(2, 0, 2, 1, 2, 2);
         Select(1, 0, 1, 1, 1, 2);
-        Do("wait 2");
+        Select(2, 0, 2, 1, 2, 2);
+        Do("wait 0.4");
         Assert.Equal(wrong, Icons(1, 0, 1, 1, 1, 2));
+        Assert.All(made, i => Assert.True(i == null));
+        Assert.Equal(2, InGame.makeCounter);
+        Settle();
         Assert.All(Boxes, b => Assert.Equal(JPIOB_Box.State.Normal, b.GetState()));
-        Assert.Equal(100, InGame.score);
-        Assert.Equal(1, InGame.makeCounter);
 
         PlayerPrefs.SetInt("IsDoneTutorialNormal", 1);
         Data.GameMode = 2;

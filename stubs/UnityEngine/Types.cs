@@ -74,8 +74,8 @@ namespace UnityEngine
         internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 
         public static bool multiTouchEnabled { get; set; }
-        // The host's player is a desktop player: the mouse, no touches.
-        public static int touchCount { get { return 0; } }
+        // The host's press is one finger on a phone; Unity simulates mouse button 0 from it.
+        public static int touchCount { get { return mouseHeld ? 1 : 0; } }
         public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
