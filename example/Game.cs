@@ -10,10 +10,9 @@ using UnityEngine;
 /// </summary>
 public static class Game
 {
-    /// <summary>Wipes the world and loads the first scene.</summary>
+    /// <summary>Registers the scenes and loads the first one.</summary>
     public static void Start()
     {
-        Host.Wipe();
         Scenes.RegisterAll();
         Host.LoadScene("Scene_Logo");
     }

@@ -59,7 +59,7 @@ namespace UnityEngine
             return obj;
         }
 
-        /// <summary>Destroys every object, kept ones too, and resets time, input and the sign-in.</summary>
+        /// <summary>Destroys every object, kept ones too, and resets time, input, the sign-in and the leaderboard.</summary>
         public static void Wipe()
         {
             foreach (GameObject go in live.ToList()) Destroy(go);

@@ -1,7 +1,9 @@
 // Stand-in for Unity's Social API (sign-in and leaderboards): the machine's user signs in at once,
-// scores are kept in memory and the leaderboard is printed to the console.
+// each leaderboard's best scores are kept in a file in the working folder, as its server keeps
+// them, and the leaderboard is printed to the console.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine.SocialPlatforms;
 
@@ -32,27 +34,50 @@ namespace UnityEngine
             }
         }
 
+        const string File = "Leaderboard.txt";
         static readonly LocalUser user = new LocalUser();
         // board id -> user name -> best score
-        static readonly Dictionary<string, Dictionary<string, long>> boards = new Dictionary<string, Dictionary<string, long>>();
+        static Dictionary<string, Dictionary<string, long>> boards;
+
+        static Dictionary<string, Dictionary<string, long>> Boards
+        {
+            get
+            {
+                if (boards == null)
+                {
+                    boards = new Dictionary<string, Dictionary<string, long>>();
+                    if (System.IO.File.Exists(File))
+                        foreach (string[] f in System.IO.File.ReadAllLines(File).Select(l => l.Split('\t')).Where(f => f.Length == 3))
+                            Entries(f[0])[f[1]] = long.Parse(f[2], CultureInfo.InvariantCulture);
+                }
+                return boards;
+            }
+        }
+
+        static Dictionary<string, long> Entries(string board)
+        {
+            Dictionary<string, long> entries;
+            if (!Boards.TryGetValue(board, out entries))
+                boards[board] = entries = new Dictionary<string, long>();
+            return entries;
+        }
 
         public static ILocalUser localUser { get { return user; } }
 
         public static void ReportScore(long score, string board, Action<bool> callback)
         {
-            Dictionary<string, long> entries;
-            if (!boards.TryGetValue(board, out entries))
-                boards[board] = entries = new Dictionary<string, long>();
+            Dictionary<string, long> entries = Entries(board);
             long best;
             if (!entries.TryGetValue(user.userName, out best) || score > best)
                 entries[user.userName] = score;
+            System.IO.File.WriteAllLines(File, boards.SelectMany(b => b.Value.Select(e => b.Key + "\t" + e.Key + "\t" + e.Value.ToString(CultureInfo.InvariantCulture))));
             Console.WriteLine("Social: score " + score + " reported to " + board);
             if (callback != null) callback(true);
         }
 
         public static void ShowLeaderboardUI()
         {
-            if (boards.Count == 0)
+            if (Boards.Count == 0)
             {
                 Console.WriteLine("Leaderboard:");
                 Console.WriteLine("  (no scores)");
@@ -68,7 +93,8 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            boards.Clear();
+            // The wiped world starts from an empty leaderboard, not from the file.
+            boards = new Dictionary<string, Dictionary<string, long>>();
             user.authenticated = false;
         }
     }
