@@ -1014,6 +1014,7 @@ public class JPIMG_Cabinet : MonoSingleton<JPIMG_Cabinet>
 			if (!isLastNumber &&
 				boxes[rand, randc].icon != null &&
 				boxes[rand, randc].icon.iconType == JPIOB_Icon.IconType.Block &&
+				boxes[rand + PlusR, randc + PlusC].icon != null &&
 				boxes[rand + PlusR, randc + PlusC].icon.iconType == JPIOB_Icon.IconType.Block)
 			{
 				// This is the third number that makes the pair's sum a multiple of ten. For 4 and
