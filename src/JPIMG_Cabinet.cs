@@ -670,8 +670,8 @@ public class JPIMG_Cabinet : MonoSingleton<JPIMG_Cabinet>
 		{
 			for (int c = 0; c < cSic; c++)
 			{
-				// Each icon moves to the box at its shuffled slot. This assumes every box has an
-				// icon, which ShakeIcon does not check.
+				// Each icon moves to the box at its shuffled slot. CheckResetTimeIE shakes only a board
+				// with an icon in every box.
 				boxes[r, c].icon.SetMoveBox(boxesForShake[r * cSic + c], 0);
 			}
 		}
@@ -767,7 +767,9 @@ public class JPIMG_Cabinet : MonoSingleton<JPIMG_Cabinet>
 	{
 		yield return new WaitForSeconds(1f);
 
-		// The board is reshuffled only when idle and no hint triple exists.
+		// The board is reshuffled only when idle, with a tile in every box, and no hint triple
+		// exists. While boxes refill after a make, the next hint checks again.
+		foreach (JPIOB_Box box in boxes) if (box.icon == null) yield break;
 		if (JPIMG_Cabinet.i.IsNormal() && !JPIMG_Cabinet.i.CheckHintBoxes(false))
 		{
 			JPIMG_Cabinet.i.ShakeIcon();
@@ -838,9 +840,9 @@ public class JPIMG_Cabinet : MonoSingleton<JPIMG_Cabinet>
 
 		int hintIdLen = hintId.GetLength(0);
 
-		// hintBoxes is shared and cleared on every call. After CheckHintBoxes(true) it holds only
-		// the triple found last, or nothing.
-		hintBoxes.Clear();
+		// hintBoxes is shared. Only a check that fills it clears it, so a reshuffle check leaves a
+		// playing hint alone. After CheckHintBoxes(true) it holds the triple found last, or nothing.
+		if (isInsertHintBox) hintBoxes.Clear();
 		try
 		{
 			for (int i = 0; i < hintIdLen; i++)
@@ -1026,10 +1028,8 @@ public class JPIMG_Cabinet : MonoSingleton<JPIMG_Cabinet>
 					{
 						if (boxes[r, c].icon != null &&
 							boxes[rand, randc].icon.number + boxes[rand + PlusR, randc + PlusC].icon.number != 0 &&
-							rand != r &&
-							randc != c &&
-							rand + PlusR != r &&
-							randc + PlusC != c &&
+							!(rand == r && randc == c) &&
+							!(rand + PlusR == r && randc + PlusC == c) &&
 							boxes[r, c].icon.number == checkNumber)
 							isContinue = false;
 

@@ -171,20 +171,20 @@ public class JPS_Mission : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Orders completed rows by descending MissionIndex. It never returns 0, so equal indexes are
-	/// ordered by whichever argument comes first.
+	/// Orders completed rows by descending MissionIndex; equal indexes compare equal.
 	/// </summary>
 	int Sort_CompleteMission(JPMOB_CompleteMission a, JPMOB_CompleteMission b)
 	{
 		if(a.mission.MissionIndex > b.mission.MissionIndex)
 			return -1;
-		else
+		else if(a.mission.MissionIndex < b.mission.MissionIndex)
 			return 1;
+		return 0;
 	}
 
 	/// <summary>
 	/// Orders by ascending MissionIndex, and by MissionCode when the indexes tie. With both equal,
-	/// the result is -1.
+	/// the result is 0.
 	/// </summary>
 	int Sort_Mission(JPMOB_Mission a, JPMOB_Mission b)
 	{
@@ -195,6 +195,8 @@ public class JPS_Mission : MonoBehaviour {
 		{
 			if (a.mission.MissionCode > b.mission.MissionCode)
 				return 1;
+			if (a.mission.MissionCode == b.mission.MissionCode)
+				return 0;
 		}
 		return -1;
 	}

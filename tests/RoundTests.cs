@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using GPool;
 using UnityEngine;
 using Xunit;
@@ -88,6 +89,18 @@ public class RoundTests : TestBase
         Do("select " + third.row + "," + third.col, "wait 0.4");
         Assert.Equal(1, InGame.makeCounter);
         Assert.Equal(100, InGame.score);
+
+        // The only third lies in the pair's row: after a wrong three the pick still finds that pair.
+        Until(() => Boxes.All(b => b.icon != null && !b.icon.Selecting) && Boxes.Count(b => b.GetState() == JPIOB_Box.State.Selected) == 2, 3);
+        picked = Boxes.Where(b => b.GetState() == JPIOB_Box.State.Selected).ToList();
+        int row = Enumerable.Range(0, 7).First(r => picked.All(b => b.row != r));
+        foreach (JPIOB_Box b in Boxes) b.icon.SetNumber(0, JPIOB_Icon.ItemType.Not);
+        Force(row, 3, 4, row, 4, 3, row, 6, 3);
+        JPIOB_Box free = Boxes.First(b => b.GetState() == JPIOB_Box.State.Normal && b.row != row);
+        Assert.True(Task.Run(() => Do("select " + free.row + "," + free.col, "wait 0.2")).Wait(5000));
+        Assert.Equal(new[] { Board[row, 3], Board[row, 4] }, Boxes.Where(b => b.GetState() == JPIOB_Box.State.Selected));
+        Do("select " + row + ",6", "wait 0.4");
+        Assert.Equal(2, InGame.makeCounter);
     }
 
     [Fact]
@@ -171,6 +184,16 @@ public class RoundTests : TestBase
         Until(() => Boxes.Select(b => b.icon).Where((i, n) => i != null && i != before[n]).Count() > 10, 8);
         Settle();
         Assert.True(new HashSet<JPIOB_Icon>(before).SetEquals(Boxes.Select(b => b.icon)));
+
+        // A hint finds no neighbouring triple; a make far apart 0.3 s later still refills cells when
+        // the reshuffle check comes, a second after the hint.
+        foreach (JPIOB_Box b in Boxes) b.icon.SetNumber(1, JPIOB_Icon.ItemType.Not);
+        Force(0, 0, 3, 3, 3, 7, 6, 6, 0);
+        InGame.hintTimer = Data.hintTime;
+        Do("wait 0.3");
+        Select(0, 0, 3, 3, 6, 6);
+        Do("wait 0.4");
+        Settle();
 
         Data.UseItemHint3 = true;
         Load("Scene_InGame");
