@@ -643,15 +643,15 @@ public class JPIMG_Cabinet : MonoSingleton<JPIMG_Cabinet>
 
 		SetState(State.Shaking);
 
-		int rSic = boxes.GetLength(0);
-		int cSic = boxes.GetLength(1);
+		int rLen = boxes.GetLength(0);
+		int cLen = boxes.GetLength(1);
 
-		JPIOB_Box[] boxesForShake = new JPIOB_Box[rSic * cSic];
-		for (int r = 0; r < rSic; r++)
+		JPIOB_Box[] boxesForShake = new JPIOB_Box[rLen * cLen];
+		for (int r = 0; r < rLen; r++)
 		{
-			for (int c = 0; c < cSic; c++)
+			for (int c = 0; c < cLen; c++)
 			{
-				boxesForShake[r * cSic + c] = boxes[r, c];
+				boxesForShake[r * cLen + c] = boxes[r, c];
 			}
 		}
 		int boxesForShakeLen = boxesForShake.Length;
@@ -660,19 +660,19 @@ public class JPIMG_Cabinet : MonoSingleton<JPIMG_Cabinet>
 		{
 			// The swap partner is drawn from the whole array on each step. That shuffles the
 			// boxes, but not with uniform odds.
-			int boric = Random.Range(0, boxesForShakeLen);
+			int swapIndex = Random.Range(0, boxesForShakeLen);
 			JPIOB_Box temp = boxesForShake[i];
-			boxesForShake[i] = boxesForShake[boric];
-			boxesForShake[boric] = temp;
+			boxesForShake[i] = boxesForShake[swapIndex];
+			boxesForShake[swapIndex] = temp;
 		}
 
-		for (int r = 0; r < rSic; r++)
+		for (int r = 0; r < rLen; r++)
 		{
-			for (int c = 0; c < cSic; c++)
+			for (int c = 0; c < cLen; c++)
 			{
 				// Each icon moves to the box at its shuffled slot. CheckResetTimeIE shakes only a board
 				// with an icon in every box.
-				boxes[r, c].icon.SetMoveBox(boxesForShake[r * cSic + c], 0);
+				boxes[r, c].icon.SetMoveBox(boxesForShake[r * cLen + c], 0);
 			}
 		}
 
@@ -860,7 +860,7 @@ public class JPIMG_Cabinet : MonoSingleton<JPIMG_Cabinet>
 					sum += boxes[r, c].icon.number;
 					sum += boxes[r + hintId[i, 1, 0], c + hintId[i, 1, 1]].icon.number;
 
-					bool tmp = true;
+					bool meetsZeroRule = true;
 					// Mode 1 needs at least one zero among the three tiles, matching the zero rule
 					// in CheckJikoRules.
 					if (JP_GameData.i.GameMode == 1)
@@ -868,10 +868,10 @@ public class JPIMG_Cabinet : MonoSingleton<JPIMG_Cabinet>
 						if (boxes[r + hintId[i, 0, 0], c + hintId[i, 0, 1]].icon.number != 0 &&
 							boxes[r, c].icon.number != 0 &&
 							boxes[r + hintId[i, 1, 0], c + hintId[i, 1, 1]].icon.number != 0)
-							tmp = false;
+							meetsZeroRule = false;
 					}
 
-					if (IsSumForTheCondition(sum) && tmp)
+					if (IsSumForTheCondition(sum) && meetsZeroRule)
 					{
 						if (isInsertHintBox)
 						{
@@ -1122,9 +1122,9 @@ public class JPIMG_Cabinet : MonoSingleton<JPIMG_Cabinet>
 		if (boxesForChecking[0].icon.iconType != JPIOB_Icon.IconType.Item)
 			return false;
 
-		JPIOB_Icon.ItemType _side = boxesForChecking[0].icon.itemType;
+		JPIOB_Icon.ItemType itemType = boxesForChecking[0].icon.itemType;
 
-		switch (_side)
+		switch (itemType)
 		{
 			case JPIOB_Icon.ItemType.Bomb:
 				StartCoroutine(ActionBoomCrossIE(boxesForChecking));

@@ -163,9 +163,9 @@ public class JPIMG_InGame : MonoSingleton<JPIMG_InGame> {
         comboCounter = 0;
         comboCheckTimer = MonoSingleton<JP_GameData>.i.comboTime;
         hintTimer = 0f;
-        hintChecktTime = MonoSingleton<JP_GameData>.i.hintTime;
-        for ( int i = 0; i < wanningFlag.Length; i++ ) {
-            wanningFlag[i] = false;
+        hintCheckTime = MonoSingleton<JP_GameData>.i.hintTime;
+        for ( int i = 0; i < warningFlag.Length; i++ ) {
+            warningFlag[i] = false;
         }
 
         // Only modes 1–4 change isTutorialMode; any other mode keeps the value from the previous
@@ -220,8 +220,8 @@ public class JPIMG_InGame : MonoSingleton<JPIMG_InGame> {
         }
       
         // In mode 2 this branch runs every frame regardless of hintTimer, auto-selecting whenever
-        // the board is in its normal state; other modes only show a hint after hintChecktTime.
-        if (hintTimer >= hintChecktTime || MonoSingleton<JP_GameData>.i.GameMode == 2) {
+        // the board is in its normal state; other modes only show a hint after hintCheckTime.
+        if (hintTimer >= hintCheckTime || MonoSingleton<JP_GameData>.i.GameMode == 2) {
             if (MonoSingleton<JPIMG_Cabinet>.i.IsNormal()) {
                 if (MonoSingleton<JP_GameData>.i.GameMode == 2) {
                     MonoSingleton<JPIMG_Cabinet>.i.ActionSelect();
@@ -238,12 +238,12 @@ public class JPIMG_InGame : MonoSingleton<JPIMG_InGame> {
         }
         else if ( playTime >= playCheckTime - 5 && !MonoSingleton<JPIMG_UI>.i.isWarnning ) {
             MonoSingleton<JPIMG_UI>.i.ActionWarnning(true);
-            wanningFlag[1] = true;
+            warningFlag[1] = true;
         }
-        else if ( playTime >= playCheckTime - 10 && !wanningFlag[0] ) { 
-            hintChecktTime = 2f;
+        else if ( playTime >= playCheckTime - 10 && !warningFlag[0] ) { 
+            hintCheckTime = 2f;
             MonoSingleton<JPIMG_UI>.i.ActionWarnning(false);
-            wanningFlag[0] = true;
+            warningFlag[0] = true;
         }
     }
     public void ProcTutorial() {
@@ -323,7 +323,7 @@ public class JPIMG_InGame : MonoSingleton<JPIMG_InGame> {
     public float comboCheckTimer;
     public float hintTimer;
     public float selectAutoCancelTimer;
-    float hintChecktTime;
+    float hintCheckTime;
     float playCheckTime;
     public bool isTutorialMode;
     public bool isFeverMode;
@@ -331,7 +331,7 @@ public class JPIMG_InGame : MonoSingleton<JPIMG_InGame> {
     /// <summary>
     /// Index 0 marks the 10-second warning and index 1 the 5-second warning; Reset clears both.
     /// </summary>
-    bool[] wanningFlag = new bool[2];
+    bool[] warningFlag = new bool[2];
     int _GetGold;
     float fFeverTime;
     public float debugTimeScale = 1;

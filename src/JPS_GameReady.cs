@@ -85,7 +85,7 @@ public class JPS_GameReady : MonoBehaviour
         cbitemUseBomb.CheckChanged += cbitemUseBomb_CheckChanged;
         cbitemUseHint.CheckChanged += cbitemUseHint_CheckChanged;
         cbitemUseTime.CheckChanged += cbitemUseTime_CheckChanged;
-        cbitemUseDrug.CheckChanged += cbitemUserDrug_CheckChanged;
+        cbitemUseDrug.CheckChanged += cbitemUseDrug_CheckChanged;
 
         // 아이템 데이터 읽어오기 using List<T>.Find( Predicate<T> match ) with Lambda Expression.
         EIBomb = MonoSingleton<JP_GameData>.i.ItemList.Find( x => x.id.Equals(1));
@@ -176,7 +176,7 @@ public class JPS_GameReady : MonoBehaviour
     }
 
     // 점수 증가 아이템
-    void cbitemUserDrug_CheckChanged(dfControl control, bool value)
+    void cbitemUseDrug_CheckChanged(dfControl control, bool value)
     {
         Debug.Log("Use Drug");
         MonoSingleton<JPIMG_Audio>.i.PlayFX(JPIMG_Audio.FX.ButtonClick);
