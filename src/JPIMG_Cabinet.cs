@@ -134,12 +134,12 @@ public class JPIMG_Cabinet : MonoSingleton<JPIMG_Cabinet>
 	{
 		// Only sums of 10 or 20 qualify. A zero sum (for example all zero tiles) and sums of 30 or
 		// more are rejected.
-		return ((sum % 10 == 0 && sum > 0 && sum < 30) ? true : false);
+		return sum % 10 == 0 && sum > 0 && sum < 30;
 	}
 
 	public bool IsNormal()
 	{
-		return (state == State.Normal ? true : false);
+		return state == State.Normal;
 	}
 
 	public bool IsAllBlock()
@@ -217,7 +217,7 @@ public class JPIMG_Cabinet : MonoSingleton<JPIMG_Cabinet>
 			}
 
 			if (!JPIMG_InGame.i.isFeverMode)
-				JPIMG_InGame.i.FeverValue = (float)JPIMG_InGame.i.comboCounter / (float)JP_GameData.i.feverCount;
+				JPIMG_InGame.i.FeverValue = (float)JPIMG_InGame.i.comboCounter / JP_GameData.i.feverCount;
 			if (JPIMG_InGame.i.comboCounter != 0 && JPIMG_InGame.i.comboCounter % JP_GameData.i.feverCount == 0)
 			{
 				JPIMG_InGame.i.isFeverMode = true;
@@ -230,7 +230,7 @@ public class JPIMG_Cabinet : MonoSingleton<JPIMG_Cabinet>
 		else
 		{
 			JPIMG_InGame.i.comboCounter = 0;
-			JPIMG_InGame.i.FeverValue = (float)JPIMG_InGame.i.comboCounter / (float)JP_GameData.i.feverCount;
+			JPIMG_InGame.i.FeverValue = (float)JPIMG_InGame.i.comboCounter / JP_GameData.i.feverCount;
 		}
 
 		int comboCounter = 0;
@@ -435,7 +435,7 @@ public class JPIMG_Cabinet : MonoSingleton<JPIMG_Cabinet>
 		TurnOnIconMakingSystem();
 
 		boomCreateCounterBySuccess = JP_GameData.i.boomCreateCount;
-		SpecialItemCreateCounterBySuccess = JP_GameData.i.SpecialCreateCount; ;
+		SpecialItemCreateCounterBySuccess = JP_GameData.i.SpecialCreateCount;
 	}
 
 	// Effect
@@ -879,9 +879,6 @@ public class JPIMG_Cabinet : MonoSingleton<JPIMG_Cabinet>
 							hintBoxes.Add(boxes[r, c]);
 							hintBoxes.Add(boxes[r + hintId[i, 1, 0], c + hintId[i, 1, 1]]);
 						}
-						// This assignment has no effect because the method returns on the next
-						// line.
-						i = hintIdLen;
 						return true;
 					}
 				}

@@ -24,7 +24,7 @@ public class JPIMG_InGame : MonoSingleton<JPIMG_InGame> {
     {
         get
         {
-            return state == State.Pause ? true : false;
+            return state == State.Pause;
         }
         // Unpausing always returns to Playing, even if the round was paused from another state.
         set
@@ -185,10 +185,10 @@ public class JPIMG_InGame : MonoSingleton<JPIMG_InGame> {
 	}
     public bool IsPlaying()
     {
-        return state == State.Playing ? true : false;
+        return state == State.Playing;
     }
     bool IsTouched() {
-        return Input.touchCount > 0 ? true : false;
+        return Input.touchCount > 0;
     }
 	bool IsBeSelectedBox() {
         if ( MonoSingleton<JPIMG_Cabinet>.i.GetCountSelectedBoxes() > 0 ) {

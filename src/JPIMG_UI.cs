@@ -220,15 +220,10 @@ public class JPIMG_UI : MonoSingleton<JPIMG_UI> {
 	public IEnumerator ActionHeroIE () {
 
 
-        int S1 = 20;
-        int S2 = 40;
-        int S3 = 50;
-        int S4 = 80;
-
-        S1 = 21;
-        S2 = 31;
-        S3 = 41;
-        S4 = 51;
+        int S1 = 21;
+        int S2 = 31;
+        int S3 = 41;
+        int S4 = 51;
 
 		// Thresholds give five bands: below 21, 21-30, 31-40, 41-50, and 51 and up. The second
 		// chain in this method uses the same values, so both chains must stay in step.

@@ -27,7 +27,7 @@ public class JPIOB_Box : MonoBehaviour
     {
         get
         {
-            return icon == null && !isDocking ? true : false;
+            return icon == null && !isDocking;
         }
     }
 

@@ -67,7 +67,7 @@ public class JPIOB_IconMaker : MonoBehaviour
 
     bool IsEmpty()
     {
-        return icon == null ? true : false;
+        return icon == null;
     }
 
     void ProcCheckingShootedIcon()

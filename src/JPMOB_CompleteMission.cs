@@ -111,6 +111,6 @@ public class JPMOB_CompleteMission : MonoBehaviour
 
         // Each call adds another handler, so calling SetMission twice on one row pays twice per
         // check.
-        cbisComplete.CheckChanged += new PropertyChangedEventHandler<bool>(cbisComplete_CheckChanged);//이벤트 연결
+        cbisComplete.CheckChanged += cbisComplete_CheckChanged;//이벤트 연결
     }
 }

@@ -79,23 +79,23 @@ public class JPMOB_Mission : MonoBehaviour
                 // Float division gives the progress fraction, e.g. 1500 / 3000 = 0.5. A value
                 // above the target gives a fraction above 1. A CompleteValue of 0 gives Infinity
                 // or NaN instead of an exception.
-                Percent = (float)MonoSingleton<JP_GameData>.i.BestScore3 / (float)mission.CompleteValue;
+                Percent = (float)MonoSingleton<JP_GameData>.i.BestScore3 / mission.CompleteValue;
                 lbPercent.Text = MonoSingleton<JP_GameData>.i.BestScore3.ToString() + "/" + mission.CompleteValue.ToString();
                 break;
             case eMissionCode.CumulativeScore:
-                Percent = (float)MonoSingleton<JP_GameData>.i.CumulativeScore3 / (float)mission.CompleteValue;
+                Percent = (float)MonoSingleton<JP_GameData>.i.CumulativeScore3 / mission.CompleteValue;
                 lbPercent.Text = MonoSingleton<JP_GameData>.i.CumulativeScore3.ToString() + "/" + mission.CompleteValue.ToString();
                 break;
             case eMissionCode.BestMakeCnt:
-                Percent = (float)MonoSingleton<JP_GameData>.i.BestMakeCnt3 / (float)mission.CompleteValue;
+                Percent = (float)MonoSingleton<JP_GameData>.i.BestMakeCnt3 / mission.CompleteValue;
                 lbPercent.Text = MonoSingleton<JP_GameData>.i.BestMakeCnt3.ToString() + "/" + mission.CompleteValue.ToString();
                 break;
             case eMissionCode.CumulativeMakeCnt:
-                Percent = (float)MonoSingleton<JP_GameData>.i.CumulativeMakeCnt3 / (float)mission.CompleteValue;
+                Percent = (float)MonoSingleton<JP_GameData>.i.CumulativeMakeCnt3 / mission.CompleteValue;
                 lbPercent.Text = MonoSingleton<JP_GameData>.i.CumulativeMakeCnt3.ToString() + "/" + mission.CompleteValue.ToString();
                 break;
             case eMissionCode.CumulativeGold:
-                Percent = (float)MonoSingleton<JP_GameData>.i.CumulativeGold / (float)mission.CompleteValue;
+                Percent = (float)MonoSingleton<JP_GameData>.i.CumulativeGold / mission.CompleteValue;
                 lbPercent.Text = MonoSingleton<JP_GameData>.i.CumulativeGold.ToString() + "/" + mission.CompleteValue.ToString();
                 break;
         }

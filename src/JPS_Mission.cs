@@ -20,7 +20,7 @@ public class JPS_Mission : MonoBehaviour {
 		Localizing ();
 		InitSpnLists ();
 
-		btBack.Click += new MouseEventHandler(this.btBack_Click); 
+		btBack.Click += btBack_Click; 
 	}
 
 	void Update () {

@@ -15,8 +15,8 @@ public class JPS_Option : MonoBehaviour {
 	{
 		Localizing ();
 
-		btBack.Click += new MouseEventHandler(this.btBack_Click); 
-		btReset.Click += new MouseEventHandler(this.btReset_Click); 
+		btBack.Click += btBack_Click; 
+		btReset.Click += btReset_Click; 
 
 		// The checkbox state is set before the handlers are attached, so loading the saved values
 		// does not run them and play a click.
@@ -25,9 +25,9 @@ public class JPS_Option : MonoBehaviour {
 		cbLocal.IsChecked = MonoSingleton<JP_GameData>.i.Local;
 
 
-		cbMusic.CheckChanged += new PropertyChangedEventHandler<bool>(this.cbMusic_CheckChanged);
-		cbSound.CheckChanged += new PropertyChangedEventHandler<bool>(this.cbSound_CheckChanged);
-		cbLocal.CheckChanged += new PropertyChangedEventHandler<bool>(this.cbLocal_CheckChanged);
+		cbMusic.CheckChanged += cbMusic_CheckChanged;
+		cbSound.CheckChanged += cbSound_CheckChanged;
+		cbLocal.CheckChanged += cbLocal_CheckChanged;
 
 		lbVersion.Text = "v1.0.0";
 	}

@@ -137,7 +137,7 @@ public class JP_GameData : MonoSingleton<JP_GameData>
 
         int from = CurrentLevel.Exp;
         int to = LevelList[SavedLevel].Exp;
-        return Mathf.Min(1f, Mathf.Max(0f, (float)(Experience - from) / (float)(to - from)));
+        return Mathf.Min(1f, Mathf.Max(0f, (float)(Experience - from) / (to - from)));
     }
     #endregion
 
