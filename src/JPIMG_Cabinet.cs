@@ -109,7 +109,7 @@ public class JPIMG_Cabinet : MonoSingleton<JPIMG_Cabinet>
 		if (selectedBoxes.Count > JP_GameData.i.numberThatMustBeSelected - 1)
 			return false;
 
-		if (JP_GameData.i.GameMode == 4)
+		if (JP_GameData.i.GameMode == (int)eGAMEMODE.MODE_EXPERT)
 		{
 			JPIOB_Box[] boxesForChecking = selectedBoxes.ToArray();
 			if (boxesForChecking.Length > 0)
@@ -258,23 +258,23 @@ public class JPIMG_Cabinet : MonoSingleton<JPIMG_Cabinet>
 
 	public void CreateBoxes()
 	{
-		if (JP_GameData.i.GameMode == 1 && !JP_GameData.i.IsDoneTutorial)
+		if (JP_GameData.i.GameMode == (int)eGAMEMODE.MODE_SIMPLE && !JP_GameData.i.IsDoneTutorial)
 		{
 			arrSize = ArraySize.S77;
 		}
-		else if (JP_GameData.i.GameMode == 2 && !JP_GameData.i.IsDoneTutorialNormal)
+		else if (JP_GameData.i.GameMode == (int)eGAMEMODE.MODE_NORMAL && !JP_GameData.i.IsDoneTutorialNormal)
 		{
 			arrSize = ArraySize.S77;
 		}
-		else if (JP_GameData.i.GameMode == 3 && !JP_GameData.i.IsDoneTutorialHard)
+		else if (JP_GameData.i.GameMode == (int)eGAMEMODE.MODE_HARD && !JP_GameData.i.IsDoneTutorialHard)
 		{
 			arrSize = ArraySize.S77;
 		}
-		else if (JP_GameData.i.GameMode == 4 && !JP_GameData.i.IsDoneTutorialExpert)
+		else if (JP_GameData.i.GameMode == (int)eGAMEMODE.MODE_EXPERT && !JP_GameData.i.IsDoneTutorialExpert)
 		{
 			arrSize = ArraySize.S77;
 		}
-		else if (JP_GameData.i.GameMode == 1)
+		else if (JP_GameData.i.GameMode == (int)eGAMEMODE.MODE_SIMPLE)
 		{
 			arrSize = ArraySize.S66;
 		}
@@ -863,7 +863,7 @@ public class JPIMG_Cabinet : MonoSingleton<JPIMG_Cabinet>
 					bool meetsZeroRule = true;
 					// Mode 1 needs at least one zero among the three tiles, matching the zero rule
 					// in CheckJikoRules.
-					if (JP_GameData.i.GameMode == 1)
+					if (JP_GameData.i.GameMode == (int)eGAMEMODE.MODE_SIMPLE)
 					{
 						if (boxes[r + hintId[i, 0, 0], c + hintId[i, 0, 1]].icon.number != 0 &&
 							boxes[r, c].icon.number != 0 &&
@@ -1094,7 +1094,7 @@ public class JPIMG_Cabinet : MonoSingleton<JPIMG_Cabinet>
 		// Outside bonus time only single-box selections, or mode 2, go on to the item check.
 		if (boxesForChecking.Length != 1 && JPIMG_InGame.i.state != JPIMG_InGame.State.BonusTime)
 		{
-			if (JP_GameData.i.GameMode != 2)
+			if (JP_GameData.i.GameMode != (int)eGAMEMODE.MODE_NORMAL)
 				return false;
 
 			if (boxesForChecking.Length == 3)
@@ -1144,7 +1144,7 @@ public class JPIMG_Cabinet : MonoSingleton<JPIMG_Cabinet>
 			sum += boxesForChecking[i].icon.number;
 		}
 
-		if (JP_GameData.i.GameMode == 1)
+		if (JP_GameData.i.GameMode == (int)eGAMEMODE.MODE_SIMPLE)
 		{
 			bool isContainZero = false;
 			bool isEntireZero = true;

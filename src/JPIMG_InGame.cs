@@ -103,7 +103,7 @@ public class JPIMG_InGame : MonoSingleton<JPIMG_InGame> {
     #region ---| MONO |--------------------------------------------------
     void Start () {
         switch (MonoSingleton<JP_GameData>.i.GameMode) {
-            case 1: mGameBG.BackgroundSprite = "6X6_P_BG"; break;
+            case (int)eGAMEMODE.MODE_SIMPLE: mGameBG.BackgroundSprite = "6X6_P_BG"; break;
             default: mGameBG.BackgroundSprite = "7X7_P_BG"; break;
         }
         MonoSingleton<JPIMG_UI>.i.DrawUserInfo();
@@ -156,7 +156,7 @@ public class JPIMG_InGame : MonoSingleton<JPIMG_InGame> {
         playTime = 0f;
         playCheckTime = MonoSingleton<JP_GameData>.i.UseItemTimePlus? MonoSingleton<JP_GameData>.i.oneGamePlayTimeItem:MonoSingleton<JP_GameData>.i.oneGamePlayTime;
         // Modes 1 and 2 get 20 extra seconds on top of the base play time.
-        if (MonoSingleton<JP_GameData>.i.GameMode == 1 || MonoSingleton<JP_GameData>.i.GameMode == 2) playCheckTime += 20;
+        if (MonoSingleton<JP_GameData>.i.GameMode == (int)eGAMEMODE.MODE_SIMPLE || MonoSingleton<JP_GameData>.i.GameMode == (int)eGAMEMODE.MODE_NORMAL) playCheckTime += 20;
         score = 0; 
         makeCounter = 0;
         GetGold = 0; 
@@ -170,10 +170,10 @@ public class JPIMG_InGame : MonoSingleton<JPIMG_InGame> {
 
         // Only modes 1–4 change isTutorialMode; any other mode keeps the value from the previous
         // round.
-        if (MonoSingleton<JP_GameData>.i.GameMode == 1) isTutorialMode = !MonoSingleton<JP_GameData>.i.IsDoneTutorial;
-        if (MonoSingleton<JP_GameData>.i.GameMode == 2) isTutorialMode = !MonoSingleton<JP_GameData>.i.IsDoneTutorialNormal;
-        if (MonoSingleton<JP_GameData>.i.GameMode == 3) isTutorialMode = !MonoSingleton<JP_GameData>.i.IsDoneTutorialHard;
-        if (MonoSingleton<JP_GameData>.i.GameMode == 4) isTutorialMode = !MonoSingleton<JP_GameData>.i.IsDoneTutorialExpert;
+        if (MonoSingleton<JP_GameData>.i.GameMode == (int)eGAMEMODE.MODE_SIMPLE) isTutorialMode = !MonoSingleton<JP_GameData>.i.IsDoneTutorial;
+        if (MonoSingleton<JP_GameData>.i.GameMode == (int)eGAMEMODE.MODE_NORMAL) isTutorialMode = !MonoSingleton<JP_GameData>.i.IsDoneTutorialNormal;
+        if (MonoSingleton<JP_GameData>.i.GameMode == (int)eGAMEMODE.MODE_HARD) isTutorialMode = !MonoSingleton<JP_GameData>.i.IsDoneTutorialHard;
+        if (MonoSingleton<JP_GameData>.i.GameMode == (int)eGAMEMODE.MODE_EXPERT) isTutorialMode = !MonoSingleton<JP_GameData>.i.IsDoneTutorialExpert;
         // In tutorial mode the cabinet is not reset here; the tutorial drives the board instead.
         if (!isTutorialMode) {
 		    MonoSingleton<JPIMG_UI>.i.Reset(true);
@@ -221,9 +221,9 @@ public class JPIMG_InGame : MonoSingleton<JPIMG_InGame> {
       
         // In mode 2 this branch runs every frame regardless of hintTimer, auto-selecting whenever
         // the board is in its normal state; other modes only show a hint after hintCheckTime.
-        if (hintTimer >= hintCheckTime || MonoSingleton<JP_GameData>.i.GameMode == 2) {
+        if (hintTimer >= hintCheckTime || MonoSingleton<JP_GameData>.i.GameMode == (int)eGAMEMODE.MODE_NORMAL) {
             if (MonoSingleton<JPIMG_Cabinet>.i.IsNormal()) {
-                if (MonoSingleton<JP_GameData>.i.GameMode == 2) {
+                if (MonoSingleton<JP_GameData>.i.GameMode == (int)eGAMEMODE.MODE_NORMAL) {
                     MonoSingleton<JPIMG_Cabinet>.i.ActionSelect();
                 }
                 else { MonoSingleton<JPIMG_Cabinet>.i.ActionHint(); }
@@ -249,7 +249,7 @@ public class JPIMG_InGame : MonoSingleton<JPIMG_InGame> {
     public void ProcTutorial() {
         // Mode 2 tutorial pre-selects fixed cells for each step, only once the board is fully set
         // and nothing is selected yet.
-        if ( MonoSingleton<JP_GameData>.i.GameMode == 2 && MonoSingleton<JPIMG_Cabinet>.i.IsAllBoxSet() && MonoSingleton<JPIMG_Cabinet>.i.GetCountSelectedBoxes() == 0 ) {
+        if ( MonoSingleton<JP_GameData>.i.GameMode == (int)eGAMEMODE.MODE_NORMAL && MonoSingleton<JPIMG_Cabinet>.i.IsAllBoxSet() && MonoSingleton<JPIMG_Cabinet>.i.GetCountSelectedBoxes() == 0 ) {
             if (MonoSingleton<JPIMG_Tutorial>.i.TutorialStep == 1)
             {
                 MonoSingleton<JPIMG_Cabinet>.i.boxes[2, 2].ActionSelect();
@@ -277,7 +277,7 @@ public class JPIMG_InGame : MonoSingleton<JPIMG_InGame> {
             }
             // IsBeSelectedBox is re-read because the rule check above may have cleared the
             // selection; mode 2 never auto-cancels since it selects automatically.
-            if ( IsBeSelectedBox() && selectAutoCancelTimer >= MonoSingleton<JP_GameData>.i.selectAutoCancelTime && MonoSingleton<JP_GameData>.i.GameMode != 2 ) {
+            if ( IsBeSelectedBox() && selectAutoCancelTimer >= MonoSingleton<JP_GameData>.i.selectAutoCancelTime && MonoSingleton<JP_GameData>.i.GameMode != (int)eGAMEMODE.MODE_NORMAL ) {
                 selectAutoCancelTimer = 0f;
                 MonoSingleton<JPIMG_Cabinet>.i.CheckRulesAfterTouchUP();
             }

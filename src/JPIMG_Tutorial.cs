@@ -84,10 +84,10 @@ public class JPIMG_Tutorial : MonoSingleton<JPIMG_Tutorial>
             return;
         }
 
-        if (MonoSingleton<JP_GameData>.i.GameMode == 1) MonoSingleton<JP_GameData>.i.IsDoneTutorial = true;
-        if (MonoSingleton<JP_GameData>.i.GameMode == 2) MonoSingleton<JP_GameData>.i.IsDoneTutorialNormal = true;
-        if (MonoSingleton<JP_GameData>.i.GameMode == 3) MonoSingleton<JP_GameData>.i.IsDoneTutorialHard = true;
-        if (MonoSingleton<JP_GameData>.i.GameMode == 4) MonoSingleton<JP_GameData>.i.IsDoneTutorialExpert = true;
+        if (MonoSingleton<JP_GameData>.i.GameMode == (int)eGAMEMODE.MODE_SIMPLE) MonoSingleton<JP_GameData>.i.IsDoneTutorial = true;
+        if (MonoSingleton<JP_GameData>.i.GameMode == (int)eGAMEMODE.MODE_NORMAL) MonoSingleton<JP_GameData>.i.IsDoneTutorialNormal = true;
+        if (MonoSingleton<JP_GameData>.i.GameMode == (int)eGAMEMODE.MODE_HARD) MonoSingleton<JP_GameData>.i.IsDoneTutorialHard = true;
+        if (MonoSingleton<JP_GameData>.i.GameMode == (int)eGAMEMODE.MODE_EXPERT) MonoSingleton<JP_GameData>.i.IsDoneTutorialExpert = true;
 
         state = State.Complete;
         // Past step 3, so mode 2 pre-selects nothing more.

@@ -77,7 +77,7 @@ public class JPIMG_UI : MonoSingleton<JPIMG_UI> {
             MonoSingleton<JP_GameData>.i.oneGamePlayTimeItem :
             MonoSingleton<JP_GameData>.i.oneGamePlayTime;
 
-        if(MonoSingleton<JP_GameData>.i.GameMode == 1 || MonoSingleton<JP_GameData>.i.GameMode == 2)
+        if(MonoSingleton<JP_GameData>.i.GameMode == (int)eGAMEMODE.MODE_SIMPLE || MonoSingleton<JP_GameData>.i.GameMode == (int)eGAMEMODE.MODE_NORMAL)
         {
             maxTime += 20.0f;
         }
@@ -302,7 +302,7 @@ public class JPIMG_UI : MonoSingleton<JPIMG_UI> {
         yield return new WaitForSeconds(1.0f);
 
         // The rank text is shown only in modes 3 and 4, 1 s after the rank animation.
-        if (MonoSingleton<JP_GameData>.i.GameMode > 2)
+        if (MonoSingleton<JP_GameData>.i.GameMode > (int)eGAMEMODE.MODE_NORMAL)
         {
             popResult.lbTutoMent.IsVisible = true;
         }
@@ -314,7 +314,7 @@ public class JPIMG_UI : MonoSingleton<JPIMG_UI> {
         
         // Keeps the per-mode best and running total of makes. BestMakeCnt stays 0 for modes
         // outside 1 to 4.
-        if (MonoSingleton<JP_GameData>.i.GameMode == 1)
+        if (MonoSingleton<JP_GameData>.i.GameMode == (int)eGAMEMODE.MODE_SIMPLE)
         {
             MonoSingleton<JP_GameData>.i.BestMakeCnt1 = Mathf.Max(MonoSingleton<JPIMG_InGame>.i.makeCounter,
            MonoSingleton<JP_GameData>.i.BestMakeCnt1);
@@ -324,7 +324,7 @@ public class JPIMG_UI : MonoSingleton<JPIMG_UI> {
             BestMakeCnt = MonoSingleton<JP_GameData>.i.BestMakeCnt1;
         }
 
-        if (MonoSingleton<JP_GameData>.i.GameMode == 2)
+        if (MonoSingleton<JP_GameData>.i.GameMode == (int)eGAMEMODE.MODE_NORMAL)
         {
             MonoSingleton<JP_GameData>.i.BestMakeCnt2 = Mathf.Max(MonoSingleton<JPIMG_InGame>.i.makeCounter,
                MonoSingleton<JP_GameData>.i.BestMakeCnt2);
@@ -334,7 +334,7 @@ public class JPIMG_UI : MonoSingleton<JPIMG_UI> {
             BestMakeCnt = MonoSingleton<JP_GameData>.i.BestMakeCnt2;
         }
 
-        if (MonoSingleton<JP_GameData>.i.GameMode == 3)
+        if (MonoSingleton<JP_GameData>.i.GameMode == (int)eGAMEMODE.MODE_HARD)
         {
             MonoSingleton<JP_GameData>.i.BestMakeCnt3 = Mathf.Max(MonoSingleton<JPIMG_InGame>.i.makeCounter,
          MonoSingleton<JP_GameData>.i.BestMakeCnt3);
@@ -344,7 +344,7 @@ public class JPIMG_UI : MonoSingleton<JPIMG_UI> {
             BestMakeCnt = MonoSingleton<JP_GameData>.i.BestMakeCnt3;
         }
 
-        if (MonoSingleton<JP_GameData>.i.GameMode == 4)
+        if (MonoSingleton<JP_GameData>.i.GameMode == (int)eGAMEMODE.MODE_EXPERT)
         {
             MonoSingleton<JP_GameData>.i.BestMakeCnt4 = Mathf.Max(MonoSingleton<JPIMG_InGame>.i.makeCounter,
      MonoSingleton<JP_GameData>.i.BestMakeCnt4);
@@ -383,19 +383,19 @@ public class JPIMG_UI : MonoSingleton<JPIMG_UI> {
         // modes 1 to 4.
         var best = 0;
 
-		if(MonoSingleton<JP_GameData>.i.GameMode == 1) {
+		if(MonoSingleton<JP_GameData>.i.GameMode == (int)eGAMEMODE.MODE_SIMPLE) {
 			best = Mathf.Max(resultScore, MonoSingleton<JP_GameData>.i.BestScore1);
         }
 
-		if(MonoSingleton<JP_GameData>.i.GameMode == 2) {
+		if(MonoSingleton<JP_GameData>.i.GameMode == (int)eGAMEMODE.MODE_NORMAL) {
 			best = Mathf.Max(resultScore, MonoSingleton<JP_GameData>.i.BestScore2);
         }
 
-		if(MonoSingleton<JP_GameData>.i.GameMode == 3) {
+		if(MonoSingleton<JP_GameData>.i.GameMode == (int)eGAMEMODE.MODE_HARD) {
 			best = Mathf.Max(resultScore, MonoSingleton<JP_GameData>.i.BestScore3);
 		}
 
-		if(MonoSingleton<JP_GameData>.i.GameMode == 4) {
+		if(MonoSingleton<JP_GameData>.i.GameMode == (int)eGAMEMODE.MODE_EXPERT) {
 			best = Mathf.Max(resultScore, MonoSingleton<JP_GameData>.i.BestScore4);
 		}
 
@@ -404,7 +404,7 @@ public class JPIMG_UI : MonoSingleton<JPIMG_UI> {
 
         // All five rank sprites share one position. Modes 1 and 2 shift them to x = 220, and the
         // others to x = 60.
-        if (MonoSingleton<JP_GameData>.i.GameMode < 3) {
+        if (MonoSingleton<JP_GameData>.i.GameMode < (int)eGAMEMODE.MODE_HARD) {
             Vector3 P = popResult.mHeroFX1.Position;
 			P.x = 220;
             popResult.mHeroFX1.Position = P;
@@ -452,7 +452,7 @@ public class JPIMG_UI : MonoSingleton<JPIMG_UI> {
 		if(best == resultScore) {
 
 
-            if (MonoSingleton<JP_GameData>.i.GameMode > 2) {
+            if (MonoSingleton<JP_GameData>.i.GameMode > (int)eGAMEMODE.MODE_NORMAL) {
                 MonoSingleton<JP_GPGSManger>.i.PostScore(best);
             }
 
@@ -462,33 +462,33 @@ public class JPIMG_UI : MonoSingleton<JPIMG_UI> {
 
 		StartCoroutine(ActionHeroIE());
 
-		if(MonoSingleton<JP_GameData>.i.GameMode == 1) {
+		if(MonoSingleton<JP_GameData>.i.GameMode == (int)eGAMEMODE.MODE_SIMPLE) {
 			// The cumulative total adds the raw in-game score, not resultScore, so the level bonus
 			// and item boost are left out.
 			MonoSingleton<JP_GameData>.i.CumulativeScore1 += MonoSingleton<JPIMG_InGame>.i.score;
 			MonoSingleton<JP_GameData>.i.BestScore1 = best;
 		}
 
-		if(MonoSingleton<JP_GameData>.i.GameMode == 2) {
+		if(MonoSingleton<JP_GameData>.i.GameMode == (int)eGAMEMODE.MODE_NORMAL) {
 			MonoSingleton<JP_GameData>.i.CumulativeScore2 += MonoSingleton<JPIMG_InGame>.i.score;
 			MonoSingleton<JP_GameData>.i.BestScore2 = best;
 		}
 
-		if(MonoSingleton<JP_GameData>.i.GameMode == 3) {
+		if(MonoSingleton<JP_GameData>.i.GameMode == (int)eGAMEMODE.MODE_HARD) {
 			MonoSingleton<JP_GameData>.i.CumulativeScore3 += MonoSingleton<JPIMG_InGame>.i.score;
 			MonoSingleton<JP_GameData>.i.BestScore3 = best;
 		}
 
-		if(MonoSingleton<JP_GameData>.i.GameMode == 4) {
+		if(MonoSingleton<JP_GameData>.i.GameMode == (int)eGAMEMODE.MODE_EXPERT) {
 			MonoSingleton<JP_GameData>.i.CumulativeScore4 += MonoSingleton<JPIMG_InGame>.i.score;
 			MonoSingleton<JP_GameData>.i.BestScore4 = best;
 		}
 
-		if (MonoSingleton<JP_GameData>.i.GameMode == 1) {
+		if (MonoSingleton<JP_GameData>.i.GameMode == (int)eGAMEMODE.MODE_SIMPLE) {
             popResult.txtBestScore.Text = MonoSingleton<JP_GameData>.i.LocalStrings[20].English + " " + string.Format("{0:N0}",best) + 
               "(" + string.Format("{0:N0}", BestMakeCnt) + ")"+"- training a";
 
-        }else if (MonoSingleton<JP_GameData>.i.GameMode == 2) {
+        }else if (MonoSingleton<JP_GameData>.i.GameMode == (int)eGAMEMODE.MODE_NORMAL) {
             popResult.txtBestScore.Text = MonoSingleton<JP_GameData>.i.LocalStrings[20].English + " " + string.Format("{0:N0}", best) +
               "(" + string.Format("{0:N0}", BestMakeCnt) + ")" + "- training b";
 
@@ -627,19 +627,19 @@ public class JPIMG_UI : MonoSingleton<JPIMG_UI> {
 	void btTutoReply_Click(dfControl control, dfMouseEventArgs mouseEvent) {
 		MonoSingleton<JPIMG_Audio>.i.PlayFX(JPIMG_Audio.FX.ButtonClick);
 
-		if(MonoSingleton<JP_GameData>.i.GameMode == 1) {
+		if(MonoSingleton<JP_GameData>.i.GameMode == (int)eGAMEMODE.MODE_SIMPLE) {
 			MonoSingleton<JP_GameData>.i.IsDoneTutorial = false;
 		}
 
-		if(MonoSingleton<JP_GameData>.i.GameMode == 2) {
+		if(MonoSingleton<JP_GameData>.i.GameMode == (int)eGAMEMODE.MODE_NORMAL) {
 			MonoSingleton<JP_GameData>.i.IsDoneTutorialNormal = false;
 		}
 
-		if(MonoSingleton<JP_GameData>.i.GameMode == 3) {
+		if(MonoSingleton<JP_GameData>.i.GameMode == (int)eGAMEMODE.MODE_HARD) {
 			MonoSingleton<JP_GameData>.i.IsDoneTutorialHard = false;
 		}
 
-		if(MonoSingleton<JP_GameData>.i.GameMode == 4) {
+		if(MonoSingleton<JP_GameData>.i.GameMode == (int)eGAMEMODE.MODE_EXPERT) {
 			MonoSingleton<JP_GameData>.i.IsDoneTutorialExpert = false;
 		}
 

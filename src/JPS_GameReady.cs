@@ -328,25 +328,25 @@ public class JPS_GameReady : MonoBehaviour
 
         // Shows the best score and best make count of the chosen GameMode (1 to 4). Any other mode
         // leaves both labels unchanged.
-        if (MonoSingleton<JP_GameData>.i.GameMode == 1)
+        if (MonoSingleton<JP_GameData>.i.GameMode == (int)eGAMEMODE.MODE_SIMPLE)
         {
             mBestScore.Text = MonoSingleton<JP_GameData>.i.BestScore1.ToString("###,##0");
             mBestMakeTen.Text = MonoSingleton<JP_GameData>.i.BestMakeCnt1.ToString();
         }
 
-        if (MonoSingleton<JP_GameData>.i.GameMode == 2)
+        if (MonoSingleton<JP_GameData>.i.GameMode == (int)eGAMEMODE.MODE_NORMAL)
         {
             mBestScore.Text = MonoSingleton<JP_GameData>.i.BestScore2.ToString("###,##0");
             mBestMakeTen.Text = MonoSingleton<JP_GameData>.i.BestMakeCnt2.ToString();
         }
 
-        if (MonoSingleton<JP_GameData>.i.GameMode == 3)
+        if (MonoSingleton<JP_GameData>.i.GameMode == (int)eGAMEMODE.MODE_HARD)
         {
             mBestScore.Text = MonoSingleton<JP_GameData>.i.BestScore3.ToString("###,##0");
             mBestMakeTen.Text = MonoSingleton<JP_GameData>.i.BestMakeCnt3.ToString();
         }
 
-        if (MonoSingleton<JP_GameData>.i.GameMode == 4)
+        if (MonoSingleton<JP_GameData>.i.GameMode == (int)eGAMEMODE.MODE_EXPERT)
         {
             mBestScore.Text = MonoSingleton<JP_GameData>.i.BestScore4.ToString("###,##0");
             mBestMakeTen.Text = MonoSingleton<JP_GameData>.i.BestMakeCnt4.ToString();

@@ -130,7 +130,7 @@ public class JPS_Home : MonoBehaviour
     {
         MonoSingleton<JP_GPGSManger>.i.PopUpBanner(false);
         MonoSingleton<JPIMG_Audio>.i.PlayFX(JPIMG_Audio.FX.ButtonClick);
-        MonoSingleton<JP_GameData>.i.GameMode = 1;
+        MonoSingleton<JP_GameData>.i.GameMode = (int)eGAMEMODE.MODE_SIMPLE;
         if (MonoSingleton<JP_GameData>.i.IsDoneTutorial)
         {
             Application.LoadLevel("Scene_GameReady");
@@ -146,7 +146,7 @@ public class JPS_Home : MonoBehaviour
     {
         MonoSingleton<JP_GPGSManger>.i.PopUpBanner(false);
         MonoSingleton<JPIMG_Audio>.i.PlayFX(JPIMG_Audio.FX.ButtonClick);
-        MonoSingleton<JP_GameData>.i.GameMode = 2;
+        MonoSingleton<JP_GameData>.i.GameMode = (int)eGAMEMODE.MODE_NORMAL;
         if (MonoSingleton<JP_GameData>.i.IsDoneTutorialNormal)
         {
             Application.LoadLevel("Scene_GameReady");
@@ -162,7 +162,7 @@ public class JPS_Home : MonoBehaviour
     {
         MonoSingleton<JP_GPGSManger>.i.PopUpBanner(false);
         MonoSingleton<JPIMG_Audio>.i.PlayFX(JPIMG_Audio.FX.ButtonClick);
-        MonoSingleton<JP_GameData>.i.GameMode = 3;
+        MonoSingleton<JP_GameData>.i.GameMode = (int)eGAMEMODE.MODE_HARD;
         if (MonoSingleton<JP_GameData>.i.IsDoneTutorialHard)
         {
             Application.LoadLevel("Scene_GameReady");
@@ -178,7 +178,7 @@ public class JPS_Home : MonoBehaviour
     {
         MonoSingleton<JP_GPGSManger>.i.PopUpBanner(false);
         MonoSingleton<JPIMG_Audio>.i.PlayFX(JPIMG_Audio.FX.ButtonClick);
-        MonoSingleton<JP_GameData>.i.GameMode = 4;
+        MonoSingleton<JP_GameData>.i.GameMode = (int)eGAMEMODE.MODE_EXPERT;
         if (MonoSingleton<JP_GameData>.i.IsDoneTutorialExpert)
         {
             Application.LoadLevel("Scene_GameReady");

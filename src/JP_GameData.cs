@@ -54,7 +54,7 @@ public class JP_GameData : MonoSingleton<JP_GameData>
     // Not saved. Local true = English; JPS_Logo sets it from the system language.
     public bool Local = true;
     // eGAMEMODE value, 1 to 4.
-    public int GameMode = 1;
+    public int GameMode = (int)eGAMEMODE.MODE_SIMPLE;
 
     // Boosters bought on the ready screen for the next round.
     public bool UseItemCrossBomb;
